@@ -206,7 +206,7 @@ namespace Cross_Platform.FenviFen.VPN.Services.Network
             {
                 return new HttpClient {
                     Timeout = TimeSpan.FromSeconds(10d)
-                }.GetStringAsync("https://ipecho.net/plain").Result;
+                }.GetStringAsync(Environment.GetEnvironmentVariable("PUBLIC_IP_URL") ?? "https://ipecho.net/plain").Result;
             }
             catch
             {
