@@ -81,18 +81,16 @@ namespace Cross_Platform.FenviFen.VPN.ViewModels
                 // The stream is disposed when the method returns, after the image has been read.
                 await using Stream stream = await file.OpenReadAsync();
 
-                // GetExtension keeps the leading dot and the comparison is case sensitive, so
-                // ".PNG" or ".jpeg" match neither branch.
-                string fileExtension = Path.GetExtension(file.Name);
+                string fileExtension = Path.GetExtension(file.Name).ToLowerInvariant();
                 
-                if (fileExtension == ".png" || fileExtension == ".jpg")
+                if (fileExtension == ".png" || fileExtension == ".jpg" || fileExtension == ".jpeg")
                 {
                     ReadImageFile(stream);
                 }
                 else if(fileExtension == ".xray")
                 {
                     using var file2 = new StreamReader(stream);
-                    _ = await file2.ReadToEndAsync();
+                    UrlData = await file2.ReadToEndAsync();
                 }
             }
         }
