@@ -20,7 +20,7 @@ public class HomeTests
         server.Start();
         var port = ((IPEndPoint)server.LocalEndpoint).Port;
         Assert.True(Locator.Resolve<XRaySettingsService>().LoadUrlConfig($"vless://id@127.0.0.1:{port}#Local").IsLoad);
-        var shell = new MainWindowViewModel();
+        var (_, shell) = TestApp.ShowMainWindow();
         var home = shell.HomeVm;
 
         shell.ChangeStateCommand.Execute(null);

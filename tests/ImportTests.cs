@@ -34,7 +34,7 @@ public class ImportTests
     [AvaloniaFact]
     public void ApplySavesAValidLinkAndClosesButKeepsAnInvalidOneOpen()
     {
-        var home = new HomeViewModel();
+        var (window, shell) = TestApp.ShowMainWindow();
         var view = new LoadConfigView();
         view.Show();
         var loadConfig = (LoadConfigViewModel)view.DataContext!;
@@ -42,7 +42,7 @@ public class ImportTests
         loadConfig.UrlData = "vless://id@127.0.0.1:8443#My%20Server";
         loadConfig.ApplyCommand.Execute(view);
         Dispatcher.UIThread.RunJobs();
-        Assert.Equal("My Server", home.NameProfile);
+        Assert.Equal("My Server", shell.HomeVm.NameProfile);
         Assert.Equal("My Server", Locator.Resolve<ProfileService>().GetProfile().Name);
         Assert.False(view.IsVisible);
 
@@ -54,5 +54,6 @@ public class ImportTests
         Dispatcher.UIThread.RunJobs();
         Assert.Equal("My Server", Locator.Resolve<ProfileService>().GetProfile().Name);
         Assert.True(view.IsVisible);
+        Assert.Equal("Error configuration", window.OwnedWindows.OfType<MessageView>().Single().TitleWindow);
     }
 }

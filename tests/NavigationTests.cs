@@ -1,8 +1,6 @@
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
-using Avalonia.Threading;
 using Avalonia.VisualTree;
-using Cross_Platform.FenviFen.VPN.ViewModels;
 using Cross_Platform.FenviFen.VPN.Views;
 
 namespace Cross_Platform.FenviFen.VPN.Tests;
@@ -12,9 +10,7 @@ public class NavigationTests
     [AvaloniaFact]
     public void EachPageButtonShowsItsPageAndChecksItselfAlone()
     {
-        var window = new MainWindow { DataContext = new MainWindowViewModel() };
-        window.Show();
-        Dispatcher.UIThread.RunJobs();
+        var (window, _) = TestApp.ShowMainWindow();
         Assert.Single(window.GetVisualDescendants().OfType<HomeView>());
 
         var pages = new (string Button, Type View)[]

@@ -1,9 +1,12 @@
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Headless;
 using Avalonia.Input;
 using Avalonia.Threading;
 using Cross_Platform.FenviFen.VPN.Tests;
+using Cross_Platform.FenviFen.VPN.ViewModels;
+using Cross_Platform.FenviFen.VPN.Views;
 
 [assembly: AvaloniaTestApplication(typeof(TestApp))]
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -11,8 +14,9 @@ using Cross_Platform.FenviFen.VPN.Tests;
 namespace Cross_Platform.FenviFen.VPN.Tests;
 
 /// <summary>
-/// Starts the real App headless in a fresh working directory, so its Configs/ is the tests' own,
-/// with the public IP service pointed at a closed local port.
+/// Starts the real App headless, under a desktop lifetime as Program gives it, in a fresh working
+/// directory, so its Configs/ is the tests' own, with the public IP service pointed at a closed
+/// local port.
 /// </summary>
 public static class TestApp
 {
@@ -21,7 +25,18 @@ public static class TestApp
         var workDir = Directory.CreateTempSubdirectory("fenvifen-tests-");
         Directory.SetCurrentDirectory(workDir.FullName);
         Environment.SetEnvironmentVariable("PUBLIC_IP_URL", "http://127.0.0.1:9/");
-        return AppBuilder.Configure<App>().UseSkia().UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false });
+        return AppBuilder.Configure<DesktopApp>().UseSkia().UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false });
+    }
+
+    /// <summary>
+    /// The App's own main window, shown, and its view model.
+    /// </summary>
+    public static (MainWindow, MainWindowViewModel) ShowMainWindow()
+    {
+        var window = (MainWindow)((IClassicDesktopStyleApplicationLifetime)Application.Current!.ApplicationLifetime!).MainWindow!;
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+        return (window, (MainWindowViewModel)window.DataContext!);
     }
 
     /// <summary>
@@ -33,5 +48,18 @@ public static class TestApp
         window.MouseDown(point, MouseButton.Left);
         window.MouseUp(point, MouseButton.Left);
         Dispatcher.UIThread.RunJobs();
+    }
+
+    /// <summary>
+    /// The App with the desktop lifetime that Program's start gives it; Avalonia takes a lifetime
+    /// only before the App registers its services.
+    /// </summary>
+    public class DesktopApp : App
+    {
+        public override void RegisterServices()
+        {
+            ApplicationLifetime = new ClassicDesktopStyleApplicationLifetime { ShutdownMode = ShutdownMode.OnExplicitShutdown };
+            base.RegisterServices();
+        }
     }
 }
