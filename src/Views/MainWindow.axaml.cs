@@ -3,6 +3,7 @@ using System.ComponentModel;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Interactivity;
+using Cross_Platform.FenviFen.VPN.ViewModels;
 
 namespace Cross_Platform.FenviFen.VPN.Views
 {
@@ -13,6 +14,12 @@ namespace Cross_Platform.FenviFen.VPN.Views
         public MainWindow()
         {
             InitializeComponent();
+            Closing += Window_Closing;
+            PropertyChanged += (sender, e) =>
+            {
+                if (e.Property == WindowStateProperty)
+                    MainWindow_StateChanged(sender, e);
+            };
         }
 
         private void MainWindow_StateChanged(object sender, EventArgs e)
@@ -26,13 +33,13 @@ namespace Cross_Platform.FenviFen.VPN.Views
 
         private void CloseWindow(object sender, RoutedEventArgs eventArgs)
         {
-            Close();
+            (DataContext as MainWindowViewModel)?.ExitCommand.Execute(null);
         }
 
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-            // Cancelling makes every Close, including Quit, only hide the window; the process
-            // keeps running.
+            // Cancelling makes a close from the window manager only hide the window; Quit ends
+            // the program through the lifetime, which a cancel does not stop.
             e.Cancel = true;
             Hide();
         }
