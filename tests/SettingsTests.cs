@@ -40,6 +40,27 @@ public class SettingsTests
     }
 
     [AvaloniaFact]
+    public void PortThatIsNotANumberIsNeitherShownNorStored()
+    {
+        var (window, settingsView) = ShowSettings();
+        var before = Locator.Resolve<XRaySettingsService>().GetNetworkSettings();
+        foreach (var setting in new[] { "TUN Port", "Proxy Port" })
+        {
+            TestApp.Click(window, settingsView.GetVisualDescendants().OfType<RadioButton>().Single(radio => (string)radio.Content! == setting));
+            var dialog = window.OwnedWindows.OfType<MessageView>().Single();
+            var box = dialog.FindControl<TextBox>("InputTextBox")!;
+            box.Focus();
+            box.SelectAll();
+            dialog.KeyTextInput("port");
+            TestApp.Click(dialog, dialog.GetVisualDescendants().OfType<Button>().Single(button => (string)button.Content! == "Apply"));
+        }
+
+        var after = Locator.Resolve<XRaySettingsService>().GetNetworkSettings();
+        Assert.Equal((before.TunPort, before.ProxyPort), (after.TunPort, after.ProxyPort));
+        Assert.DoesNotContain(settingsView.GetVisualDescendants().OfType<Label>(), label => label.Content as string == "port");
+    }
+
+    [AvaloniaFact]
     public void TunToggleOffWindowsIsUndoneWithAMessageAndNotStored()
     {
         var (window, settingsView) = ShowSettings();

@@ -132,7 +132,7 @@ namespace Cross_Platform.FenviFen.VPN.ViewModels
             if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
             {
                 // UDP is saved as part of the TUN settings, so the IP and port are sent again.
-                // int.Parse throws if TunPort is not a number.
+                // ChangeTunPort lets only a number into TunPort.
                 _xRaySettingsService.UpdateTun(TunIp, int.Parse(TunPort), UdpEnabled);
             }
             else
@@ -143,15 +143,16 @@ namespace Cross_Platform.FenviFen.VPN.ViewModels
         }
 
         /// <summary>
-        /// The setting is only written when the dialog returns text. The property changes before
-        /// int.Parse, which throws on non-numeric input.
+        /// The setting is only written when the dialog returns a number; other text changes
+        /// nothing.
         /// </summary>
         private void ChangeProxyPort()
         {
             ChangeValue("Proxy Port",ProxyPort, textValue =>
             {
+                if (!int.TryParse(textValue, out int port)) return;
                 ProxyPort = textValue;
-                _xRaySettingsService.UpdateProxyPort(int.Parse(ProxyPort));
+                _xRaySettingsService.UpdateProxyPort(port);
             });
         }
         
@@ -159,8 +160,9 @@ namespace Cross_Platform.FenviFen.VPN.ViewModels
         {
             ChangeValue("TUN Port",TunPort, textValue =>
             {
+                if (!int.TryParse(textValue, out int port)) return;
                 TunPort = textValue;
-                _xRaySettingsService.UpdateTun(TunIp, int.Parse(TunPort), UdpEnabled);
+                _xRaySettingsService.UpdateTun(TunIp, port, UdpEnabled);
             });
         }
         
