@@ -50,7 +50,7 @@ public class HomeTests
     }
 
     [Fact]
-    public void MonitoringBringsFiguresThenPlaceholders()
+    public void MonitoringBringsFiguresThenPlaceholdersThenStartsAfresh()
     {
         var monitoring = new MonitoringNetworksService();
         var figures = new TaskCompletionSource<NetworkInfo>();
@@ -67,6 +67,14 @@ public class HomeTests
         Assert.True(placeholders.Task.Wait(5000));
         Assert.Equal("- KBps", placeholders.Task.Result.CurrentDownload);
         Assert.Equal("- KBps", placeholders.Task.Result.TotalUpload);
+
+        // Started again, it publishes nothing until it has chosen the adapter and its new baseline.
+        var restarted = new TaskCompletionSource<NetworkInfo>();
+        monitoring.NetworkInfo += info => restarted.TrySetResult(info);
+        monitoring.StartMonitorService();
+        Assert.False(restarted.Task.Wait(500));
+        Assert.True(restarted.Task.Wait(5000));
+        monitoring.StopMonitorService();
     }
 
     [Fact]

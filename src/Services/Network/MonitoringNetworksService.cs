@@ -66,34 +66,35 @@ namespace Cross_Platform.FenviFen.VPN.Services.Network
                     }
                 }
 
-                // SetNetworkInterface splits this string, so it needs a qualifying adapter to
-                // exist.
+                // With no qualifying adapter this is null, and no adapter is chosen.
                 SetNetworkInterface(firstAdapter: networkInterfacesSpeed.FirstOrDefault());
             });
         }
         
         private void SetNetworkInterface(string firstAdapter)
         {
+            NetworkInterface selected = null;
             foreach (NetworkInterface nic in nicArr)
             {
-                var adapter = firstAdapter.Split('@')[0].Trim();
+                var adapter = firstAdapter?.Split('@')[0].Trim();
                 if (nic.Name == adapter)
                 {
-                    SelectedNetworkInterface = nic;
+                    selected = nic;
                     break;
                 }
             }
 
             // The start counters are captured once, so totals count from the moment monitoring
-            // began.
-            if (SelectedNetworkInterface != null)
+            // began. The adapter is handed to the ticks only after its counters are taken.
+            if (selected != null)
             {
-                var stats = SelectedNetworkInterface.GetIPv4Statistics();
+                var stats = selected.GetIPv4Statistics();
                 TotalBytesReceived = stats.BytesReceived;
                 TotalBytesSent = stats.BytesSent;
 
                 StartReceived = TotalBytesReceived;
                 StartSent = TotalBytesSent;
+                SelectedNetworkInterface = selected;
             }
         }
         
@@ -155,6 +156,9 @@ namespace Cross_Platform.FenviFen.VPN.Services.Network
         
         public void StartMonitorService()
         {
+            // A restart chooses the adapter, its counters and the peaks afresh.
+            SelectedNetworkInterface = null;
+            MaxSpeedDownload = MaxSpeedUpload = 0;
             InitializeNetworkInterface();
             // The first tick fires at once. Ticks publish nothing until the adapter is chosen
             // about a second later.
@@ -204,9 +208,10 @@ namespace Cross_Platform.FenviFen.VPN.Services.Network
             
             try
             {
-                return new HttpClient {
+                using var client = new HttpClient {
                     Timeout = TimeSpan.FromSeconds(10d)
-                }.GetStringAsync(Environment.GetEnvironmentVariable("PUBLIC_IP_URL") ?? "https://ipecho.net/plain").Result;
+                };
+                return client.GetStringAsync(Environment.GetEnvironmentVariable("PUBLIC_IP_URL") ?? "https://ipecho.net/plain").Result;
             }
             catch
             {
