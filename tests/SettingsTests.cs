@@ -20,6 +20,15 @@ public class SettingsTests
         return (window, window.GetVisualDescendants().OfType<SettingsView>().Single());
     }
 
+    private static void TypeAndApply(MessageView dialog, string text)
+    {
+        var box = dialog.FindControl<TextBox>("InputTextBox")!;
+        box.Focus();
+        box.SelectAll();
+        dialog.KeyTextInput(text);
+        TestApp.Click(dialog, dialog.GetVisualDescendants().OfType<Button>().Single(button => (string)button.Content! == "Apply"));
+    }
+
     [AvaloniaFact]
     public void ProxyPortTypedIntoTheDialogIsShownAndStored()
     {
@@ -29,10 +38,7 @@ public class SettingsTests
         var dialog = window.OwnedWindows.OfType<MessageView>().Single();
         var box = dialog.FindControl<TextBox>("InputTextBox")!;
         Assert.Equal(("Proxy Port", "10801"), (dialog.TitleWindow, box.Text));
-        box.Focus();
-        box.SelectAll();
-        dialog.KeyTextInput("20801");
-        TestApp.Click(dialog, dialog.GetVisualDescendants().OfType<Button>().Single(button => (string)button.Content! == "Apply"));
+        TypeAndApply(dialog, "20801");
 
         Assert.False(dialog.IsVisible);
         Assert.Contains(settingsView.GetVisualDescendants().OfType<Label>(), label => label.Content as string == "20801");
@@ -47,12 +53,7 @@ public class SettingsTests
         foreach (var setting in new[] { "TUN Port", "Proxy Port" })
         {
             TestApp.Click(window, settingsView.GetVisualDescendants().OfType<RadioButton>().Single(radio => (string)radio.Content! == setting));
-            var dialog = window.OwnedWindows.OfType<MessageView>().Single();
-            var box = dialog.FindControl<TextBox>("InputTextBox")!;
-            box.Focus();
-            box.SelectAll();
-            dialog.KeyTextInput("port");
-            TestApp.Click(dialog, dialog.GetVisualDescendants().OfType<Button>().Single(button => (string)button.Content! == "Apply"));
+            TypeAndApply(window.OwnedWindows.OfType<MessageView>().Single(), "port");
         }
 
         var after = Locator.Resolve<XRaySettingsService>().GetNetworkSettings();
