@@ -5,7 +5,6 @@ using Cross_Platform.FenviFen.VPN.ViewModels;
 
 namespace Cross_Platform.FenviFen.VPN.Views;
 
-#pragma warning disable CS9107
 public partial class LoadConfigView: Window, ICloseableWindow
 {
     public LoadConfigView()
