@@ -28,7 +28,7 @@ namespace Cross_Platform.FenviFen.VPN.Services.QRCode
             {
                 // Pixels are loaded as Rgba32 because the luminance source is built for that pixel
                 // type.
-                var image = new ImageSharpLuminanceSource<SixLabors.ImageSharp.PixelFormats.Rgba32>(SixLabors.ImageSharp.Image.Load<SixLabors.ImageSharp.PixelFormats.Rgba32>(new ReadOnlySpan<byte>(byteArray)));
+                var image = new ImageSharpLuminanceSource<SixLabors.ImageSharp.PixelFormats.Rgba32>(SixLabors.ImageSharp.Image.Load<SixLabors.ImageSharp.PixelFormats.Rgba32>(byteArray));
                 // Create a BinaryBitmap using the loaded image
                 var bmap = new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(image));
 
