@@ -89,8 +89,8 @@ namespace Cross_Platform.FenviFen.VPN.ViewModels
                 }
                 else if(fileExtension == ".xray")
                 {
-                    using var file2 = new StreamReader(stream);
-                    UrlData = await file2.ReadToEndAsync();
+                    using var reader = new StreamReader(stream);
+                    UrlData = await reader.ReadToEndAsync();
                 }
             }
         }
@@ -103,13 +103,10 @@ namespace Cross_Platform.FenviFen.VPN.ViewModels
         {
             if (stream != null)
             {
-                using var file = new StreamReader(stream);
+                using (var memoryStream = new MemoryStream())
                 {
-                    using (var memoryStream = new MemoryStream())
-                    {
-                        file.BaseStream.CopyTo(memoryStream);
-                        UrlData = _qrCodeService.ReadQRCodeZXing(memoryStream.ToArray());
-                    }
+                    stream.CopyTo(memoryStream);
+                    UrlData = _qrCodeService.ReadQRCodeZXing(memoryStream.ToArray());
                 }
             }
         }
