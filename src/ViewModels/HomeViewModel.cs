@@ -171,8 +171,8 @@ public class HomeViewModel : ViewModelBase
         var window = GetMainWindow();
         if(window is not null)
         {
-            var addSert = new LoadConfigView();
-            addSert.ShowDialog(window);
+            var loadConfigView = new LoadConfigView();
+            loadConfigView.ShowDialog(window);
         }
     }
 
